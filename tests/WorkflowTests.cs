@@ -51,7 +51,7 @@ namespace Obdalin.Applib.APCH04B.Tests
             Call(proxy.TranToPlan, "u1");
             Assert.Empty(Column("select ch_no from mesch04h union all select ch_no from mesch04d1"));
 
-            Sql("insert into mesel00h (el_no, el_safe, el_rate) values ('E2', 20, 5), ('E3', 12, 5)");
+            Sql("insert into mesel00h (el_no, el_safe, el_rate) values ('E2', 20, 5), ('E3', 11, 5)");
             Sql("insert into mesmt00d1 (el_no, mt_qty) values ('E2', 4), ('E2', 6)");
             Call(proxy.TranToPlan, "u1");
             Assert.Equal(new[] { FirstNo + " " + Today }, Column("select ch_no || ' ' || ch_date from mesch04h"));
