@@ -33,12 +33,14 @@ namespace Obdalin.Applib.APCH04B.Example
                 }
                 // table.field fills that field of one new row of the table.
                 string table = name.Substring(0, dot);
-                if (request[table] == null)
+                ExchTable exTable = (ExchTable)request[table];
+                if (exTable == null)
                 {
-                    request[table] = odb.ExecuteExchTable(table);
-                    ((ExchTable)request[table]).PreInsert();
+                    exTable = odb.ExecuteExchTable(table);
+                    exTable.PreInsert();
+                    request[table] = exTable;
                 }
-                ((ExchTable)request[table])[name.Substring(dot + 1)] = value;
+                exTable[name.Substring(dot + 1)] = value;
             }
             odb.Close();
 

@@ -96,9 +96,10 @@ namespace Obdalin.DBAccess
             return new ExchTable(tableName, keys, ExecuteQuery(sql, values));
         }
 
-        public ExchTable ExecuteExchTable(string tableName)
+        // An ExchTable with the table's columns and no rows.
+        public ExchTable ExecuteExchTable(string tableName, string keys = "")
         {
-            return ExecuteExchTable(tableName, "", "select * from " + tableName + " where 1 = 0");
+            return ExecuteExchTable(tableName, keys, "select * from " + tableName + " where 1 = 0");
         }
 
         // Inserts the new rows, updates the changed ones and deletes the deleted ones, by the table's keys.

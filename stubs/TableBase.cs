@@ -38,7 +38,7 @@ namespace Obdalin.Framework
 
         public ExchTable GetGuid()
         {
-            ExchTable exTable = Odb.ExecuteExchTable(TableName, TableKeys, "select * from " + TableName + " where 1 = 0");
+            ExchTable exTable = Odb.ExecuteExchTable(TableName, TableKeys);
             exTable.PreInsert();
             return exTable;
         }
