@@ -323,6 +323,10 @@ namespace Obdalin.Applib.APCH04B
             {
                 OnAppBaseError(e, "");
             }
+            finally
+            {
+                Odb.Close();
+            }
 
             return Odb.SendParam;
         }
@@ -351,6 +355,10 @@ namespace Obdalin.Applib.APCH04B
             catch (Exception e)
             {
                 OnAppBaseError(e, "");
+            }
+            finally
+            {
+                Odb.Close();
             }
 
             return Odb.SendParam;
@@ -465,7 +473,7 @@ namespace Obdalin.Applib.APCH04B
 
                         int mt_qty = ValidateUtil.ToInt32(dr["mt_qty"]);
 
-                        int el_rate = ValidateUtil.ToInt32(dr["el_rate"]);
+                        int el_rate = Math.Max(ValidateUtil.ToInt32(dr["el_rate"]), 1);
 
                         int el_safe = ValidateUtil.ToInt32(ValidateUtil.ToDecimal(dr["el_safe"]).ToString("0"));
 

@@ -51,20 +51,21 @@ namespace Obdalin.Applib.APCH04B.Tests
             Call(proxy.TranToPlan, "u1");
             Assert.Empty(Column("select ch_no from mesch04h union all select ch_no from mesch04d1"));
 
-            Sql("insert into mesel00h (el_no, el_safe, el_rate) values ('E2', 20, 5), ('E3', 11, 5)");
+            Sql("insert into mesel00h (el_no, el_safe, el_rate) values ('E2', 20, 5), ('E3', 11, 5), ('E4', 3, 0)");
             Sql("insert into mesmt00d1 (el_no, mt_qty) values ('E2', 4), ('E2', 6)");
             Call(proxy.TranToPlan, "u1");
             Assert.Equal(new[] { FirstNo + " " + Today }, Column("select ch_no || ' ' || ch_date from mesch04h"));
-            Assert.Equal(new[] { FirstNo + " 0001 E2 2 10", FirstNo + " 0002 E3 3 15" },
+            Assert.Equal(new[] { FirstNo + " 0001 E2 2 10", FirstNo + " 0002 E3 3 15", FirstNo + " 0003 E4 3 3" },
                 Column("select ch_no || ' ' || ch_seq || ' ' || el_no || ' ' || ch_qty1 || ' ' || ch_qty from mesch04d1 order by ch_seq"));
         }
 
         [Fact]
         public void ErrorsInTransfersRollBackAndAnswerErrmsg()
         {
-            Sql("insert into mesel00h (el_no, el_safe, el_rate) values ('E1', 10, 5), ('E2', 10, 0)");
+            Sql("insert into mesel00h (el_no, el_safe, el_rate) values ('E1', 10, 5)");
+            Sql("drop table mesch04d1");
             Assert.NotNull(proxy.TranToPlan(Request("u1"))["ERRMSG"]);
-            Assert.Empty(Column("select ch_no from mesch04h union all select ch_no from mesch04d1"));
+            Assert.Empty(Column("select ch_no from mesch04h"));
 
             Sql("insert into mesch01h (ch_no) values ('O1')");
             Sql("insert into mesch01d1 (ch_no) values ('O1')");
