@@ -152,11 +152,8 @@ namespace Obdalin.Applib.APCH04B
                 string ch_no = Odb.GetParam["ch_no"].ToString().Replace("'", "''");
                 string rtd_suser1 = Odb.UserInfo.UserNo;
 
-                string cmd = "";
-
-                ExchTable exT;
-                cmd = "select * from vw_ch04d1 where ch_no='" + ch_no + "' and rtd_suser='" + rtd_suser1 + "'";
-                exT = Odb.ExecuteExchTable("mesch04d1", "guid", cmd);
+                string cmd = "select * from vw_ch04d1 where ch_no='" + ch_no + "' and rtd_suser='" + rtd_suser1 + "'";
+                ExchTable exT = Odb.ExecuteExchTable("mesch04d1", "guid", cmd);
 
 
                 if (exT.DataTable.Rows.Count == 0)
@@ -344,9 +341,7 @@ namespace Obdalin.Applib.APCH04B
 
 
 
-                string sql;
-
-                sql = "update mesch04h set  st_list = 'C', rtd_lymd = '" + rtd_lymd
+                string sql = "update mesch04h set  st_list = 'C', rtd_lymd = '" + rtd_lymd
                     + "', rtd_ltime = '" + rtd_ltime
                     + "', rtd_luser = '" + rtd_user
                     + "' where ch_no = '" + ch_no + "'";
@@ -366,9 +361,7 @@ namespace Obdalin.Applib.APCH04B
 
         public ExchData TranNo()
         {
-            string se_no = "";
-
-            se_no = Serverlib.AutoNOA(Odb, Odb.APDateTime.DateYmd, "CH", "A", "mesch02h", "se_no", "");
+            string se_no = Serverlib.AutoNOA(Odb, Odb.APDateTime.DateYmd, "CH", "A", "mesch02h", "se_no", "");
 
             try
             {
