@@ -150,19 +150,19 @@ namespace Obdalin.Applib.APCH04B
                 Odb.BeginTran();
 
                 string ch_no = Odb.GetParam["ch_no"].ToString().Replace("'", "''");
-                string rtd_suser1 = Odb.UserInfo.UserNo;
+                string rtd_suser = Odb.UserInfo.UserNo;
 
-                string cmd = "select * from vw_ch04d1 where ch_no='" + ch_no + "' and rtd_suser='" + rtd_suser1 + "'";
+                string cmd = "select * from vw_ch04d1 where ch_no='" + ch_no + "' and rtd_suser='" + rtd_suser + "'";
                 ExchTable exT = Odb.ExecuteExchTable("mesch04d1", "guid", cmd);
 
 
                 if (exT.DataTable.Rows.Count == 0)
                 {
-                    cmd = "insert into mesch04d1(guid,ch_no,el_no,ch_qty,rtd_suser,rtd_cymd) select newid(),ch_no,el_no,ch_qty,'" + rtd_suser1 + "',rtd_cymd  from mesch04d2 where ch_no='" + ch_no + "'";
+                    cmd = "insert into mesch04d1(guid,ch_no,el_no,ch_qty,rtd_suser,rtd_cymd) select newid(),ch_no,el_no,ch_qty,'" + rtd_suser + "',rtd_cymd  from mesch04d2 where ch_no='" + ch_no + "'";
 
                     Odb.ExecuteNonQuery(cmd);
 
-                    cmd = "select * from vw_ch04d1 where ch_no='" + ch_no + "' and rtd_suser='" + rtd_suser1 + "'";
+                    cmd = "select * from vw_ch04d1 where ch_no='" + ch_no + "' and rtd_suser='" + rtd_suser + "'";
                     exT = Odb.ExecuteExchTable("mesch04d1", "guid", cmd);
 
                 }
@@ -376,7 +376,7 @@ namespace Obdalin.Applib.APCH04B
                 if (tbl.Rows.Count > 0)
                 {
                     sql = "select * from vw_ch01h where ch_no ='" + ch_no + "'";
-                    DataTable tb2 = Odb.ExecuteQuery(sql);
+                    DataTable tblH = Odb.ExecuteQuery(sql);
 
                     ExchTable exTable = Odb.ExecuteExchTable("mesch02h");
 
@@ -387,8 +387,8 @@ namespace Obdalin.Applib.APCH04B
                         exTable["se_date"] = Odb.APDateTime.DateYmd;
                         exTable["re_date"] = DateUtil.AddDays(Odb.APDateTime.DateYmd,7);
                         exTable["re_time"] = "12:00";
-                        exTable["su_no"] = tb2.Rows[0]["su_no"].ToString();
-                        exTable["ch_adid"] = tb2.Rows[0]["ch_adid"].ToString();
+                        exTable["su_no"] = tblH.Rows[0]["su_no"].ToString();
+                        exTable["ch_adid"] = tblH.Rows[0]["ch_adid"].ToString();
 
                         Odb.ExecuteUpdate(exTable);
                     }
@@ -430,7 +430,7 @@ namespace Obdalin.Applib.APCH04B
         public ExchData TranToPlan()
         {
 
-            string se_seq = string.Empty;//标识序列号
+            string ch_seq = string.Empty;//标识序列号
             string ch_no = "";
             try
             {
@@ -477,16 +477,16 @@ namespace Obdalin.Applib.APCH04B
 
                         int mt_bqty = mt_bqty1 * el_rate;
 
-                        if (se_seq == string.Empty)
+                        if (ch_seq == string.Empty)
                         {
-                            se_seq = "0001";
+                            ch_seq = "0001";
                         }
                         else
                         {
-                            se_seq = (ValidateUtil.ToInt32(se_seq) + 1).ToString("0000");
+                            ch_seq = (ValidateUtil.ToInt32(ch_seq) + 1).ToString("0000");
                         }
                         sql = "insert into mesch04d1   (guid,ch_no,ch_seq,el_no,ch_qty1,ch_qty,rtd_ymd,rtd_time,rtd_user)  "
-                                        + "values (  newid(),'" + ch_no + "','" + se_seq + "','" + el_no + "','" + mt_bqty1 + "','" + mt_bqty + "','" + rtd_ymd + "','" + rtd_time + "','" + rtd_user + "') ";
+                                        + "values (  newid(),'" + ch_no + "','" + ch_seq + "','" + el_no + "','" + mt_bqty1 + "','" + mt_bqty + "','" + rtd_ymd + "','" + rtd_time + "','" + rtd_user + "') ";
 
                         Odb.ExecuteNonQuery(sql);
                     }
